@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+/// <summary>
+/// Source of points passed with AddScore.
+/// </summary>
+public enum ScoreEnum
+{
+	Regular,
+	BoneBreak,
+	Dismembered,
+	VehicleBreak,
+	Air,
+	Flip
+}
