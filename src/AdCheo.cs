@@ -1,6 +1,5 @@
 using UnityEngine;
 using LormeTix;
-using UnityEngine.UI;
 using UnityEngine.Video;
 
 /// <summary>

@@ -646,7 +646,7 @@ public class GamePlayCTL : MonoBehaviour
 
         // ScoreWithoutVehicle only counts when the run had no vehicle; the branches are exclusive,
         // so each run feeds at most one mission counter.
-        if (MissionSet._instance._MissionType == GoalType.FreeRun ||
+        if (MissionSet._instance._MissionType == GoalType.Score ||
             (MissionSet._instance._MissionType == GoalType.ScoreWithoutVehicle && _CurrentVehicle == null))
         {
             Func._instance.MissionSaveCurrentCount += Score;

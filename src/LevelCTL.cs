@@ -416,6 +416,7 @@ public class LevelCTL : MonoBehaviour {
 	}
 
 	public void PlayParticleEffectCoin () {
+		_EffectCoinDaily.Play ();
 	}
 
 	public void DelayUnactiveDaily (float time = 1) {
@@ -644,12 +645,12 @@ public class LevelCTL : MonoBehaviour {
 
 	#region SUGGEST
 	/// <summary>
-	/// Candidates are the locked map IDs from 1 through _AllMapCount - 1. When there are none, the
+	/// Candidates are the locked map IDs from 1 through _AllMapCount. When there are none, the
 	/// panel stays hidden.
 	/// </summary>
 	public void SetSuggestMap () {
 		List<int> listMapShow = new List<int> ();
-		for (int i = 1; i < Func._instance._AllMapCount; i++) {
+		for (int i = 1; i <= Func._instance._AllMapCount; i++) {
 			if (!Func._instance.MapUnLock.Contains (i)) {
 				listMapShow.Add (i);
 			}

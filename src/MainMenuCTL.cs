@@ -1,4 +1,3 @@
-using PathologicalGames;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -515,10 +514,10 @@ public class MainMenuCTL : MonoBehaviour
         {
             EffectCoin _effectCoin = null;
             count--;
-            // _ListEffectCoin is never filled here, so each coin is a fresh instance.
+            // Effects stay in _ListEffectCoin; an inactive one not yet placed in this flight is reused.
             foreach (EffectCoin effect in _ListEffectCoin)
             {
-                if (!effect.gameObject.activeInHierarchy)
+                if (!effect.gameObject.activeInHierarchy && !ListEffect.Contains(effect))
                 {
                     _effectCoin = effect;
                     break;
@@ -527,6 +526,7 @@ public class MainMenuCTL : MonoBehaviour
             if (_effectCoin == null)
             {
                 _effectCoin = Instantiate(_EffectCoinPrefabs, _ParentSinhCoinEffect);
+                _ListEffectCoin.Add(_effectCoin);
             }
             if(havezone)
             {
@@ -563,7 +563,7 @@ public class MainMenuCTL : MonoBehaviour
         }
 
     }
-    public void StartAnimCoin(Vector2 PosiStart, bool havezone, Vector2 Zone)
+    public void StartAnimCoin(Vector2 PosiStart, bool havezone = false, Vector2 Zone = default(Vector2))
     {
         StartCoroutine(SpawnEffectCoin(PosiStart, havezone, Zone));
     }

@@ -227,10 +227,8 @@ public class StickMan : MonoBehaviour
                 for (int i = 0; i < array.Length; i++)
                 {
                     Collider collider = array[i];
-                    // The parent lookup is evaluated whenever the first group is true, including
-                    // for a collider on a VehiclePart with no parent. Colliders whose parent
-                    // carries VehiclePart pass the test.
-                    if ((collider.GetComponent<VehiclePart>() != null || collider.transform.parent != null) && collider.transform.parent.GetComponent<VehiclePart>() != null)
+                    // A collider counts when it carries VehiclePart or its parent does.
+                    if (collider.GetComponent<VehiclePart>() != null || (collider.transform.parent != null && collider.transform.parent.GetComponent<VehiclePart>() != null))
                     {
                         flag = true;
                         break;
