@@ -23,6 +23,7 @@ public class Arrow : MonoBehaviour
 
     public void RecycleArrow()
     {
+        _isFlying = false;
         transform.SetParent(ObjectPool._instance.transform);
         gameObject.Recycle();
     }

@@ -1,0 +1,71 @@
+// Shared start for the tests: each test loads the game from the start, as the example does, on
+// fresh saved values (or on the values a test kept), and drives it through the example's commands.
+using System.Linq;
+using LormeTix.Bridge;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        PlayerPrefs.DeleteAll();
+        BridgeController.PaidProducts.Clear();
+        Restart();
+    }
+
+    /// <summary>Starts the game again on the values saved so far, as a player reopening it.</summary>
+    protected static void Restart()
+    {
+        GameLanguage._gameTexts = null;
+        Assert.True(GameScene.Load());
+        Engine.Run(0.2f);
+    }
+
+    /// <summary>Runs a command line and fails on anything it reports as wrong.</summary>
+    protected static string Run(string line)
+    {
+        string printed = Commands.Run(line);
+        Assert.DoesNotContain("failed:", printed);
+        Assert.False(printed.StartsWith("no ") || printed.StartsWith("unknown") || printed.StartsWith("bad "), printed);
+        return printed;
+    }
+
+    protected static void Runs(params string[] lines)
+    {
+        foreach (string line in lines) Run(line);
+    }
+
+    /// <summary>The newest active object of that name, as the commands find it.</summary>
+    protected static GameObject Find(string name)
+    {
+        return Resources.FindObjectsOfTypeAll<GameObject>().LastOrDefault(g => g.name == name && g.activeInHierarchy);
+    }
+
+    /// <summary>The text of the newest label of that name in the scene, shown or not.</summary>
+    protected static string Text(string labelName)
+    {
+        return Resources.FindObjectsOfTypeAll<UILabel>().Last(l => l.name == labelName && !InPrefabs(l.transform)).text;
+    }
+
+    static bool InPrefabs(Transform t)
+    {
+        for (; t != null; t = t.parent)
+        {
+            if (t == GameScene.Prefabs) return true;
+        }
+        return false;
+    }
+
+    protected static T Field<T>(object owner, string field)
+    {
+        return GameScene.Get<T>(owner, field);
+    }
+
+    protected static bool Active(string name)
+    {
+        return Find(name) != null;
+    }
+}
