@@ -53,6 +53,7 @@ public static class Commands
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length >= args.Length && m.GetParameters().Count(p => !p.HasDefaultValue) <= args.Length);
         }
         if (method == null) return type.Name + " has no method " + methodName + " taking " + args.Length + " argument(s)\n";
+        if (!IsButton(method)) return type.Name + "." + methodName + " is no button\n";
         object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
         string printed = "";
         TapInput input = Resources.FindObjectsOfTypeAll<TapInput>().FirstOrDefault() ?? new GameObject("Input").AddComponent<TapInput>();
@@ -70,6 +71,16 @@ public static class Commands
         };
         Engine.Frame();
         return printed;
+    }
+
+    // What a purchase, an ad or a reward hands out: no button reaches these directly.
+    static readonly string[] Grants = { "UnLockMapWithID", "UnLockVehicleWithID", "UnLockPropWithID", "UnLockStickShopWithID", "SetCoin", "Unlock" };
+
+    /// <summary>Buttons are wired to public methods (a tap on a collider sends OnMouseUpAsButton).</summary>
+    static bool IsButton(MethodInfo method)
+    {
+        if (method.Name == "OnMouseUpAsButton") return true;
+        return method.IsPublic && !method.IsSpecialName && !Grants.Contains(method.Name);
     }
 
     /// <summary>

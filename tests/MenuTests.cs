@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Linq;
 using CrossPromotion;
 using LormeTix.Bridge;
@@ -25,12 +26,17 @@ public class MenuTests : GameTest
     }
 
     /// <summary>What the line's command wrote to the console (links, ads, purchases).</summary>
-    static string Printed(string line)
+    static string Printed(string line) => Printed(() => Run(line));
+
+    /// <summary>AdCheo's start path again, after a test changed the remote settings.</summary>
+    static void ShowAllStart(AdCheo ad) => typeof(AdCheo).GetMethod("ShowAllStart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ad, null);
+
+    static string Printed(System.Action action)
     {
         TextWriter old = System.Console.Out;
         var printed = new StringWriter();
         System.Console.SetOut(printed);
-        try { Run(line); }
+        try { action(); }
         finally { System.Console.SetOut(old); }
         return printed.ToString();
     }
@@ -322,7 +328,7 @@ public class MenuTests : GameTest
         promo.EnableBannerOnSetting = 0;
         promo.appIcon = new Texture2D(256, 256);
         promo.VideoURL = "";
-        Assert.Contains("No Video", Printed("call AdCheo ShowAllStart"));
+        Assert.Contains("No Video", Printed(() => ShowAllStart(ad)));
         Assert.False(banner.gameObject.activeSelf || Shown(ad, "VideoShow"));
         Assert.True(icon.gameObject.activeSelf);
         Assert.Equal((128, 128), (icon.width, icon.height));
@@ -333,7 +339,8 @@ public class MenuTests : GameTest
         Field<UI2DSprite>(ad, "_BtnBannerEndGame").gameObject.SetActive(false);
         promo.EnableCrossPromotion = false;
         promo.VideoURL = "https://example.com/promo.mp4";
-        Runs("call AdCheo ShowAllStart", "call AdCheo ShowVideoEndGame");
+        ShowAllStart(ad);
+        Run("call AdCheo ShowVideoEndGame");
         Assert.False(icon.gameObject.activeSelf || banner.gameObject.activeSelf || Shown(ad, "VideoShow"));
         Assert.False(Active("_BtnIconEndGame") || Active("_BtnBannerEndGame"));
     }
