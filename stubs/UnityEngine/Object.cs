@@ -95,10 +95,6 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;

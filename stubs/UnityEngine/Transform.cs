@@ -53,12 +53,6 @@ namespace UnityEngine
             set { eulerAngles = value.eulerAngles; }
         }
 
-        public Quaternion localRotation
-        {
-            get { return Quaternion.Euler(localEulerValue); }
-            set { localEulerValue = value.eulerAngles; }
-        }
-
         public Transform parent
         {
             get { return parentValue; }
