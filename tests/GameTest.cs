@@ -50,7 +50,24 @@ public abstract class GameTest
         return Resources.FindObjectsOfTypeAll<UILabel>().Last(l => l.name == labelName && !InPrefabs(l.transform)).text;
     }
 
-    static bool InPrefabs(Transform t)
+    /// <summary>What the action wrote to the console (links, ads, purchases).</summary>
+    protected static string Printed(System.Action action)
+    {
+        System.IO.TextWriter old = System.Console.Out;
+        var printed = new System.IO.StringWriter();
+        System.Console.SetOut(printed);
+        try { action(); }
+        finally { System.Console.SetOut(old); }
+        return printed.ToString();
+    }
+
+    protected static string Printed(string line)
+    {
+        return Printed(() => Run(line));
+    }
+
+    /// <summary>Whether the object is a prefab under the scene's inactive holder.</summary>
+    protected static bool InPrefabs(Transform t)
     {
         for (; t != null; t = t.parent)
         {

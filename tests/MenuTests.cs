@@ -2,7 +2,6 @@
 // 14 (cross-promotion), driven from the menu through the example's scene.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using System.Linq;
 using CrossPromotion;
@@ -25,21 +24,8 @@ public class MenuTests : GameTest
         Restart();
     }
 
-    /// <summary>What the line's command wrote to the console (links, ads, purchases).</summary>
-    static string Printed(string line) => Printed(() => Run(line));
-
     /// <summary>AdCheo's start path again, after a test changed the remote settings.</summary>
     static void ShowAllStart(AdCheo ad) => typeof(AdCheo).GetMethod("ShowAllStart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ad, null);
-
-    static string Printed(System.Action action)
-    {
-        TextWriter old = System.Console.Out;
-        var printed = new StringWriter();
-        System.Console.SetOut(printed);
-        try { action(); }
-        finally { System.Console.SetOut(old); }
-        return printed.ToString();
-    }
 
     static bool Shown(object owner, string field)
     {

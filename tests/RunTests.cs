@@ -46,11 +46,7 @@ public class RunTests : GameTest
 
     static IEnumerable<T> Live<T>() where T : Component
     {
-        return Resources.FindObjectsOfTypeAll<T>().Where(c =>
-        {
-            for (Transform t = c.transform; t != null; t = t.parent) if (t == GameScene.Prefabs) return false;
-            return true;
-        });
+        return Resources.FindObjectsOfTypeAll<T>().Where(c => !InPrefabs(c.transform));
     }
 
     [Fact]

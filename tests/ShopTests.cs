@@ -1,7 +1,6 @@
 // Level select, the vehicle, figure and prop shops, and the daily bonus, driven through the example's commands.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using LormeTix.Bridge;
 using SimpleJSON;
@@ -22,17 +21,8 @@ public class ShopTests : GameTest
     /// <summary>A tap on METHOD of that live component, through the call command (its index among the live ones of its type).</summary>
     static void Tap(Component target, string method)
     {
-        List<Component> live = Resources.FindObjectsOfTypeAll<Component>().Where(c => target.GetType().IsInstanceOfType(c) && !InPrefab(c.transform)).ToList();
+        List<Component> live = Resources.FindObjectsOfTypeAll<Component>().Where(c => target.GetType().IsInstanceOfType(c) && !InPrefabs(c.transform)).ToList();
         Run("call " + target.GetType().Name + "#" + live.IndexOf(target) + " " + method);
-    }
-
-    static bool InPrefab(Transform t)
-    {
-        for (; t != null; t = t.parent)
-        {
-            if (t == GameScene.Prefabs) return true;
-        }
-        return false;
     }
 
     /// <summary>Taps a shop's buy button (UIButtonMessage), which sends its message to the item LevelCTL.SetBuy chose.</summary>
@@ -45,16 +35,6 @@ public class ShopTests : GameTest
     }
 
     static Animator Pose(StickMan man) => Field<Animator>(man, "_Animator");
-
-    static string Printed(string line)
-    {
-        TextWriter old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { Run(line); }
-        finally { Console.SetOut(old); }
-        return log.ToString();
-    }
 
     static void SetYesterday(int dailyCount)
     {

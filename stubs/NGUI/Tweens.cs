@@ -3,7 +3,6 @@
 // onFinished callbacks.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using AnimationOrTween;
 using UnityEngine;
 
@@ -25,21 +24,11 @@ public class EventDelegate
 		this.methodName = methodName;
 	}
 
-	/// <summary>Calls the method unless the target is gone.</summary>
+	/// <summary>Calls the method, as the engine sends a message, unless the target is gone.</summary>
 	internal void Execute()
 	{
 		if (target == null || string.IsNullOrEmpty(methodName)) return;
-		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		for (Type type = target.GetType(); type != null; type = type.BaseType)
-		{
-			MethodInfo method = type.GetMethod(methodName, flags, null, Type.EmptyTypes, null);
-			if (method != null)
-			{
-				method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
-				return;
-			}
-		}
-		Debug.Log("EventDelegate: " + target.GetType().Name + " has no method " + methodName);
+		Engine.Call(target, methodName, null);
 	}
 }
 
@@ -123,6 +112,19 @@ public abstract class UITweener : MonoBehaviour
 
 	/// <summary>Sets the value at this place (0 = from, 1 = to) on the object.</summary>
 	protected abstract void Apply(float factor);
+
+	/// <summary>Changes the colour of the widget here, else of the SpriteRenderer here.</summary>
+	protected void Tint(Func<Color, Color> change)
+	{
+		UIWidget widget = GetComponent<UIWidget>();
+		if (widget != null)
+		{
+			widget.color = change(widget.color);
+			return;
+		}
+		SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
+		if (spriteRenderer != null) spriteRenderer.color = change(spriteRenderer.color);
+	}
 }
 
 /// <summary>Tweens the local position.</summary>
@@ -170,19 +172,7 @@ public class TweenAlpha : UITweener
 	protected override void Apply(float factor)
 	{
 		float value = from + (to - from) * factor;
-		UIWidget widget = GetComponent<UIWidget>();
-		if (widget != null)
-		{
-			widget.alpha = value;
-			return;
-		}
-		SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
-		if (spriteRenderer != null)
-		{
-			Color color = spriteRenderer.color;
-			color.a = value;
-			spriteRenderer.color = color;
-		}
+		Tint(color => new Color(color.r, color.g, color.b, value));
 	}
 }
 
@@ -195,13 +185,6 @@ public class TweenColor : UITweener
 	protected override void Apply(float factor)
 	{
 		Color value = Color.Lerp(from, to, factor);
-		UIWidget widget = GetComponent<UIWidget>();
-		if (widget != null)
-		{
-			widget.color = value;
-			return;
-		}
-		SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
-		if (spriteRenderer != null) spriteRenderer.color = value;
+		Tint(color => value);
 	}
 }

@@ -3,7 +3,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>What every widget keeps: its colour, whose alpha is the widget's alpha.</summary>
+/// <summary>What every widget keeps: its colour (alpha included).</summary>
 public abstract class UIWidget : MonoBehaviour
 {
 	[SerializeField] private Color _color = Color.white;
@@ -12,12 +12,6 @@ public abstract class UIWidget : MonoBehaviour
 	{
 		get { return _color; }
 		set { _color = value; }
-	}
-
-	public float alpha
-	{
-		get { return _color.a; }
-		set { _color.a = value; }
 	}
 }
 

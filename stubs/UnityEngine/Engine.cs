@@ -18,7 +18,7 @@ namespace UnityEngine
             public double at;
         }
 
-        public const float FrameTime = 1f / 60f;
+        const float FrameTime = 1f / 60f;
         static readonly List<Object> live = new List<Object>();
         internal static readonly List<Object> toDestroy = new List<Object>();
         internal static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
