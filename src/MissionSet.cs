@@ -171,6 +171,7 @@ public class MissionSet: MonoBehaviour
         // at 0.
         Invoke("CreateNewMission", 1);
         BtnReceive.gameObject.SetActive(false);
+        BtnX2CoinCompleteMission.gameObject.SetActive(true);
     }
 
     public void SetEndMission()

@@ -21,7 +21,6 @@ public abstract class GameTest
     {
         GameLanguage._gameTexts = null;
         Assert.True(GameScene.Load());
-        Engine.Run(0.2f);
     }
 
     /// <summary>Runs a command line and fails on anything it reports as wrong.</summary>

@@ -353,7 +353,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void ReachingTheTargetShowsReceiveWhichPaysOnceRaisesTheRewardAndRollsANewMission()
+    public void ReachingTheTargetShowsReceiveWhichPaysOnceRaisesTheRewardRollsANewMissionAndOffersTheDouble()
     {
         Mission("Score", 7);
         Play();
@@ -374,8 +374,12 @@ public class RunTests : GameTest
         Run("wait 1.1");
         Assert.NotEqual(7, Func._instance.MissionSaveEndCount);
 
-        Run("call MissionSet ClickX2Coin");
+        GameObject x2 = Field<GameObject>(set, "BtnX2CoinCompleteMission");
+        Assert.True(x2.activeSelf);
+        Assert.Equal("10", Field<UILabel>(set, "_TxtX2Coin").text);
+        Assert.Contains("Rewarded ad watched", Printed("call MissionSet ClickX2Coin"));
         Assert.Equal(coins + 20, Func._instance.Coin);
+        Assert.False(x2.activeSelf);
     }
 
     [Fact]

@@ -293,9 +293,13 @@ public class ShopTests : GameTest
         Assert.False(barrel);
         Assert.False(Active("_PnlProp"));
 
+        // Done within the camera's move: it still comes back to the figure and follows it.
+        Run("call GamePlayCTL ClickPropBt");
+        Run("wait 0.3");
         Run("call GamePlayCTL DoneProp");
+        Run("wait 5");
         Vector3 target = Gp._StickManCurrent._TargetFollowCam.position;
-        Assert.Equal(new Vector3(target.x, target.y, -10), Camera.main.transform.position);
+        Assert.True(((Vector2)(Camera.main.transform.position - target)).magnitude < 0.1f);
         Assert.False(slot.gameObject.activeSelf);
         Assert.True(Active("_ButtonStart"));
         Assert.False(Active("_ButtonPropDone"));

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text.Json;
 
 [assembly: InternalsVisibleTo("Tests")]
 [assembly: InternalsVisibleTo("Example")]
@@ -58,19 +59,57 @@ namespace UnityEngine
     }
 
     /// <summary>Kept in memory for the process.</summary>
+    /// <summary>Saved values: in memory, and kept in the file at FilePath where the host names one.</summary>
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        /// <summary>Where the values are kept between starts; null keeps them in memory only.</summary>
+        public static string FilePath;
+        static Dictionary<string, object> loaded;
+
+        static Dictionary<string, object> values
+        {
+            get
+            {
+                if (loaded == null)
+                {
+                    loaded = new Dictionary<string, object>();
+                    if (FilePath != null && File.Exists(FilePath)) Load();
+                }
+                return loaded;
+            }
+        }
 
         public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
-        public static void SetInt(string key, int value) { values[key] = value; }
-        public static void SetString(string key, string value) { values[key] = value; }
+        public static void SetFloat(string key, float value) { Change(() => values[key] = value); }
+        public static void SetInt(string key, int value) { Change(() => values[key] = value); }
+        public static void SetString(string key, string value) { Change(() => values[key] = value); }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
-        public static void DeleteAll() { values.Clear(); }
+        public static void DeleteKey(string key) { Change(() => values.Remove(key)); }
+        public static void DeleteAll() { Change(() => values.Clear()); }
+
+        /// <summary>Makes the change, then writes every value to the file, grouped by kind: {"int": {...}, "float": {...}, "string": {...}}.</summary>
+        static void Change(Action change)
+        {
+            change();
+            if (FilePath == null) return;
+            var kinds = new Dictionary<string, Dictionary<string, object>> { ["int"] = new(), ["float"] = new(), ["string"] = new() };
+            foreach (KeyValuePair<string, object> pair in loaded) kinds[pair.Value is int ? "int" : pair.Value is float ? "float" : "string"][pair.Key] = pair.Value;
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(kinds));
+        }
+
+        static void Load()
+        {
+            using JsonDocument file = JsonDocument.Parse(File.ReadAllText(FilePath));
+            foreach (JsonProperty kind in file.RootElement.EnumerateObject())
+            {
+                foreach (JsonProperty entry in kind.Value.EnumerateObject())
+                {
+                    loaded[entry.Name] = kind.Name == "int" ? (object)entry.Value.GetInt32() : kind.Name == "float" ? entry.Value.GetSingle() : entry.Value.GetString();
+                }
+            }
+        }
     }
 
     public enum SystemLanguage
