@@ -1,10 +1,8 @@
 // The player's and the physics' part, one command a line: taps (call), time (wait), contacts (hit,
 // trigger), joint breaks (break), bodies at rest (rest), and the screen (show).
 using System;
-using System.Collections;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -20,7 +18,7 @@ public static class Commands
         {
             switch (words[0])
             {
-                case "call": return Call(words[1], words[2], words.Skip(3).ToArray());
+                case "call": return Call(words[1], words[2]);
                 case "wait": Engine.Run(Number(words[1])); return "";
                 case "hit": return Hit(words[1], words[2], Number(words[3]));
                 case "trigger": return Trigger(words[1], words[2]);
@@ -31,14 +29,17 @@ public static class Commands
                 default: return "unknown command: " + words[0] + "\n";
             }
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is InvalidCastException || e is ArgumentException)
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
         {
             return "bad command: " + line + " (" + e.Message + ")\n";
         }
     }
 
-    /// <summary>A tap on a button wired to METHOD of the N-th live TYPE, in the next frame.</summary>
-    static string Call(string typeAndIndex, string methodName, string[] args)
+    /// <summary>
+    /// A tap, in the next frame, on the showing button that sends METHOD to the N-th live TYPE: a
+    /// UIButtonMessage, or for OnMouseUpAsButton the TYPE's own collider (a prop slot).
+    /// </summary>
+    static string Call(string typeAndIndex, string methodName)
     {
         string[] parts = typeAndIndex.Split('#');
         Type type = typeof(Func).Assembly.GetTypes().FirstOrDefault(t => t.Name == parts[0] && typeof(Component).IsAssignableFrom(t));
@@ -46,41 +47,42 @@ public static class Commands
         int index = parts.Length > 1 ? int.Parse(parts[1]) : 0;
         Component target = Resources.FindObjectsOfTypeAll<Component>().Where(c => type.IsInstanceOfType(c) && !IsPrefab(c.transform)).ElementAtOrDefault(index);
         if (target == null) return "no live " + typeAndIndex + "\n";
-        MethodInfo method = null;
-        for (Type t = type; t != null && method == null; t = t.BaseType)
+        Action tap = null;
+        if (methodName == "OnMouseUpAsButton")
         {
-            method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length >= args.Length && m.GetParameters().Count(p => !p.HasDefaultValue) <= args.Length);
+            Collider collider = target.GetComponent<Collider>();
+            if (collider != null && collider.enabled && Shows(target.transform)) tap = () => target.SendMessage(methodName);
         }
-        if (method == null) return type.Name + " has no method " + methodName + " taking " + args.Length + " argument(s)\n";
-        if (!IsButton(method)) return type.Name + "." + methodName + " is no button\n";
-        object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-        string printed = "";
-        TapInput input = Resources.FindObjectsOfTypeAll<TapInput>().FirstOrDefault() ?? new GameObject("Input").AddComponent<TapInput>();
-        input.tap = () =>
+        else
         {
-            try
-            {
-                object result = method.Invoke(target, values);
-                if (method.ReturnType != typeof(void)) printed = (result is IEnumerable list && !(result is string) ? string.Join(", ", list.Cast<object>()) : result) + "\n";
-            }
-            catch (TargetInvocationException e)
-            {
-                printed = type.Name + "." + methodName + " failed: " + e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n";
-            }
-        };
+            UIButtonMessage button = Resources.FindObjectsOfTypeAll<UIButtonMessage>().FirstOrDefault(b => b.functionName == methodName
+                && (b.target != null ? b.target : b.gameObject) == target.gameObject && b.isActiveAndEnabled && Shows(b.transform));
+            if (button != null) tap = button.OnClick;
+        }
+        if (tap == null) return "no button shows that sends " + methodName + " to " + typeAndIndex + "\n";
+        TapInput input = Resources.FindObjectsOfTypeAll<TapInput>().FirstOrDefault() ?? new GameObject("Input").AddComponent<TapInput>();
+        input.tap = tap;
         Engine.Frame();
-        return printed;
+        return "";
     }
 
-    // What a purchase, an ad or a reward hands out: no button reaches these directly.
-    static readonly string[] Grants = { "UnLockMapWithID", "UnLockVehicleWithID", "UnLockPropWithID", "UnLockStickShopWithID", "SetCoin", "Unlock" };
-
-    /// <summary>Buttons are wired to public methods (a tap on a collider sends OnMouseUpAsButton).</summary>
-    static bool IsButton(MethodInfo method)
+    /// <summary>
+    /// Whether a tap reaches the active object at t: no object on the way up is scaled to nothing,
+    /// and no showing "Lock" lies over it (a later sibling of it or of one of its parents).
+    /// </summary>
+    static bool Shows(Transform t)
     {
-        if (method.Name == "OnMouseUpAsButton") return true;
-        return method.IsPublic && !method.IsSpecialName && !Grants.Contains(method.Name);
+        if (!t.gameObject.activeInHierarchy) return false;
+        for (; t != null; t = t.parent)
+        {
+            if (t.localScale.x == 0 || t.localScale.y == 0) return false;
+            if (t.parent == null) continue;
+            for (int i = t.parent.childCount - 1; t.parent.GetChild(i) != t; i--)
+            {
+                if (t.parent.GetChild(i).name == "Lock" && t.parent.GetChild(i).gameObject.activeSelf) return false;
+            }
+        }
+        return true;
     }
 
     /// <summary>
@@ -203,10 +205,5 @@ public static class Commands
     static float Number(string text)
     {
         return float.Parse(text, CultureInfo.InvariantCulture);
-    }
-
-    static object Convert(string text, Type type)
-    {
-        return type.IsEnum ? Enum.Parse(type, text) : System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 }

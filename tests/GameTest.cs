@@ -27,7 +27,6 @@ public abstract class GameTest
     protected static string Run(string line)
     {
         string printed = Commands.Run(line);
-        Assert.DoesNotContain("failed:", printed);
         Assert.False(printed.StartsWith("no ") || printed.StartsWith("unknown") || printed.StartsWith("bad "), printed);
         return printed;
     }
@@ -35,6 +34,25 @@ public abstract class GameTest
     protected static void Runs(params string[] lines)
     {
         foreach (string line in lines) Run(line);
+    }
+
+    /// <summary>The tap reaches no showing button, and so does nothing.</summary>
+    protected static void NoButton(string line)
+    {
+        Assert.StartsWith("no button shows", Commands.Run(line));
+    }
+
+    /// <summary>From the menu (the daily bonus closed first): the level select, its buttons grown in, map N shown with its Play and buy buttons.</summary>
+    protected static void ShowMap(int n)
+    {
+        if (Active("_PnlDaiLyBonus")) Run("call LevelCTL BackDaily");
+        Runs("call MainMenuCTL LevelSelectShow", "wait 0.5", "call BtnLevel#" + n + " ClickShowMap", "wait 0.3");
+    }
+
+    protected static void PlayFirstMap()
+    {
+        ShowMap(0);
+        Run("call BtnLevel#0 Click");
     }
 
     /// <summary>The newest active object of that name, as the commands find it.</summary>

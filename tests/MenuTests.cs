@@ -46,11 +46,6 @@ public class MenuTests : GameTest
         F.MissionSaveEndCount = target;
     }
 
-    static void PlayFirstMap()
-    {
-        Runs("call MainMenuCTL LevelSelectShow", "call BtnLevel#0 Click", "wait 0.1");
-    }
-
     // Job 1
     [Fact]
     public void StartFillsTheBarThenOpensTheDailyBonusOrTheMenuWithItsDemoCrash()
@@ -128,27 +123,13 @@ public class MenuTests : GameTest
         Assert.Equal(1f, F.Slow);
     }
 
-    // Job 2: with slow motion off a head bone break keeps full speed; switched on, it slows.
-    [Fact]
-    public void SlowMotionOffKeepsAHeadBreakAtFullSpeed()
-    {
-        Runs("call LevelCTL BackDaily", "call MainMenuCTL ChangeSlowOnOff");
-        PlayFirstMap();
-        Runs("call GamePlayCTL ClickForce", "wait 0.3", "call GamePlayCTL UnClick", "wait 0.5", "hit head Ground 100");
-        Assert.Equal(1, Gp._StickManCurrent._TotalBoneBreak);
-        Assert.Equal(1f, Time.timeScale);
-        Runs("call MainMenuCTL ChangeSlowOnOff", "hit head Ground 100");
-        Assert.Equal(2, Gp._StickManCurrent._TotalBoneBreak);
-        Assert.Equal(0.2f, Time.timeScale);
-    }
-
     // Job 3
     [Fact]
     public void LanguageCyclesEveryLabelAndTheMissionAndIsKept()
     {
         SaveMission("Flips", 0, 9);
         ReopenToday();
-        Run("wait 0.1");
+        Run("call MainMenuCTL ActiveSetting");
         string[] cycle = { "Spanish", "Russian", "English" };
         for (int i = 0; i < cycle.Length; i++)
         {
@@ -163,7 +144,7 @@ public class MenuTests : GameTest
             if (i == 0)
             {
                 Restart();
-                Run("wait 0.1");
+                Run("call MainMenuCTL ActiveSetting");
                 Assert.Equal("Spanish", Text("_TxtLanguageChange"));
                 Assert.Equal("Jugar", Text("Play"));
                 Assert.Equal("Haz 9 volteretas", Text("_TxtMission"));
@@ -183,12 +164,11 @@ public class MenuTests : GameTest
     [Fact]
     public void FiveReturnsToTheMenuSuggestALockedMapPlayedAfterAnAd()
     {
-        Run("call LevelCTL BackDaily");
         PlayFirstMap();
         for (int i = 1; i <= 5; i++)
         {
             Assert.False(Active("_PnlSuggestMap"));
-            Run("call MainMenuCTL BackToMenu");
+            Runs("call MainMenuCTL ActivePause", "call MainMenuCTL BackToMenu");
             if (i < 5) Run("call BtnLevel#0 Click");
         }
         Assert.True(Active("_PnlSuggestMap"));
@@ -200,16 +180,19 @@ public class MenuTests : GameTest
         Assert.False(Active("_PnlSuggestMap"));
         Assert.True(Active("_PnlGamePlay"));
         Assert.Equal(id, Field<Map>(Gp, "MapCurrent").ID);
+        Run("call MainMenuCTL ActivePause");
         Assert.Contains("Rewarded ad watched", Printed("call GamePlayCTL ReplayGame"));
         Assert.DoesNotContain(id, F.MapUnLock);
 
-        // Later closes it and clears both counters; a Later with nothing open changes nothing.
-        Runs("call MainMenuCTL BackToMenu", "call MainMenuCTL BackToMenu", "call MainMenuCTL BackToMenu");
+        // Later closes it and clears both counters; with it closed there is no Later to tap.
+        Gp.countSuggestBackMenu = 4;
+        Run("call MainMenuCTL BackToMenu");
+        Assert.True(Active("_PnlSuggestMap"));
         Gp.countSuggestEndGame = 4;
         Run("call LevelCTL Later");
         Assert.Equal(0, Gp.countSuggestBackMenu + Gp.countSuggestEndGame);
-        Run("call LevelCTL Later");
         Assert.False(Active("_PnlSuggestMap"));
+        NoButton("call LevelCTL Later");
     }
 
     // Job 12: five end screens; issue 8: the last map is suggested when only it is locked, none when all are open.
@@ -232,7 +215,7 @@ public class MenuTests : GameTest
         Run("call LevelCTL Later");
 
         F.MapUnLock = Enumerable.Range(1, last).ToList();
-        for (int i = 0; i < 5; i++) Run("call MainMenuCTL BackToMenu");
+        for (int i = 0; i < 5; i++) Runs("call MainMenuCTL ActivePause", "call MainMenuCTL BackToMenu", "call BtnLevel#0 Click");
         Assert.False(Active("_PnlSuggestMap"));
     }
 
@@ -246,9 +229,11 @@ public class MenuTests : GameTest
         Assert.Equal(new[] { "$0.99", "$4.99", "$9.99", "$19.99", "$49.99" }, packs.Select(p => Field<UILabel>(p, "_TxtCost").text));
         Assert.Equal(new[] { "+4000", "+25000", "+55000", "+120000", "+310000" }, packs.Select(p => Field<UILabel>(p, "_TxtCoinCanGet").text));
         for (int i = 0; i < 5; i++) Assert.Contains("was not paid", Printed("call ShopCoin#" + i + " ClickNhanCoin"));
+        Runs("call MainMenuCTL ActiveShopCoin", "call MainMenuCTL ActivePnlRemoveAds");
         Assert.Contains("was not paid", Printed("call MainMenuCTL RemoveAds"));
+        Run("call MainMenuCTL UnActivePnlRemoveAds");
         Assert.Contains("was not paid", Printed("call MainMenuCTL BuyPack"));
-        Run("call MainMenuCTL RestorePurchase");
+        Runs("call MainMenuCTL ActiveSetting", "call MainMenuCTL RestorePurchase");
         Assert.Contains("Rate game", Printed("call MainMenuCTL Rate"));
         Assert.Contains("Share game", Printed("call MainMenuCTL Share"));
         Run("wait 1");
@@ -326,7 +311,7 @@ public class MenuTests : GameTest
         promo.EnableCrossPromotion = false;
         promo.VideoURL = "https://example.com/promo.mp4";
         ShowAllStart(ad);
-        Run("call AdCheo ShowVideoEndGame");
+        ad.ShowVideoEndGame();
         Assert.False(icon.gameObject.activeSelf || banner.gameObject.activeSelf || Shown(ad, "VideoShow"));
         Assert.False(Active("_BtnIconEndGame") || Active("_BtnBannerEndGame"));
     }

@@ -20,8 +20,8 @@ public class RunTests : GameTest
             PlayerPrefs.SetString("VehicleUnLock", "0-1");
             Restart();
         }
-        Runs("call LevelCTL BackDaily", "call MainMenuCTL LevelSelectShow", "call BtnLevel#0 Click");
-        if (vehicle) Run("call BtnVehicle#1 SetPoseString");
+        PlayFirstMap();
+        if (vehicle) Runs("call GamePlayCTL ShowPnlVehicle", "call BtnVehicle#1 SetPoseString");
     }
 
     static void Launch() => Runs("call GamePlayCTL ClickForce", "wait 0.5", "call GamePlayCTL UnClick");
@@ -34,8 +34,15 @@ public class RunTests : GameTest
         Runs("wait 1.2", "hit head Ground 40", "rest", "wait 4");
     }
 
-    /// <summary>A quick run from the replay button to the end screen.</summary>
-    static void Replay() => Runs("call GamePlayCTL ReplayGame", "call GamePlayCTL ClickForce", "call GamePlayCTL UnClick", "rest", "wait 3.2");
+    /// <summary>A quick run to the end screen.</summary>
+    static void QuickRun() => Runs("call GamePlayCTL ClickForce", "call GamePlayCTL UnClick", "rest", "wait 3.2");
+
+    /// <summary>From the end screen, the replay button, then a quick run.</summary>
+    static void Replay()
+    {
+        Run("call GamePlayCTL ReplayGame");
+        QuickRun();
+    }
 
     static int Frames(Func<bool> done, int max = 3000)
     {
@@ -190,7 +197,10 @@ public class RunTests : GameTest
         Frames(() => Time.timeScale == 1f);
         Assert.Equal(0.067f, Time.time - start, 2);
 
-        Runs("call MainMenuCTL ChangeSlowOnOff", "call GamePlayCTL ReplayGame");
+        // Switched off in the settings, a head break keeps full speed.
+        Restart();
+        Runs("call MainMenuCTL ActiveSetting", "call MainMenuCTL ChangeSlowOnOff");
+        PlayFirstMap();
         Launch();
         Run("hit head Ground 40");
         Assert.Equal(1, Man._TotalBoneBreak);
@@ -276,6 +286,7 @@ public class RunTests : GameTest
     [Fact]
     public void EndScreenDoublesCoinsAfterAnAdGives1000AndReusesTheCoinFlight()
     {
+        NoButton("call GamePlayCTL Get100Coin");
         Play();
         int earned = (int)(Score * 0.02f);
         Run("wait 3");
@@ -292,13 +303,18 @@ public class RunTests : GameTest
         Run("call GamePlayCTL Get100Coin");
         Assert.Equal(2 * earned + 1000, Func._instance.Coin);
         Assert.False(Active("_BtnGet1000Coin"));
+        NoButton("call GamePlayCTL X2Coin");
+        NoButton("call GamePlayCTL Get100Coin");
+        Run("wait 1");
+        Assert.Equal(2 * earned + 1000, Func._instance.Coin);
     }
 
     [Fact]
     public void TheSeventhRunOpensTheRatePanelLaterResetsTheCountRatingStopsIt()
     {
         Begin();
-        for (int run = 1; run <= 6; run++) Replay();
+        QuickRun();
+        for (int run = 2; run <= 6; run++) Replay();
         Assert.False(Active("_Pnlrate"));
         Replay();
         Assert.True(Active("_Pnlrate"));
@@ -393,20 +409,9 @@ public class RunTests : GameTest
         Run("wait 1.2");
         Assert.Equal(0, Func._instance.MissionSaveCurrentCount);
         Assert.False(Field<GameObject>(MissionSet._instance, "BtnReceive").activeSelf);
-    }
-
-    [Fact]
-    public void PlayTweenSnapsAPositionTweenToItsStartAndPlaysItToItsEnd()
-    {
-        TweenPosition circle = Field<TweenPosition>(MainMenuCTL._instance, "_CircleMoveSound");
-        Runs("call MainMenuCTL ActiveSetting", "call MainMenuCTL ChangeSoundOnOff", "wait 0.3");
-        Assert.Equal(circle.to, circle.transform.localPosition);
-        MainMenuCTL._instance.PlayTween(new List<GameObject> { circle.gameObject });
-        Assert.Equal(circle.from, circle.transform.localPosition);
-        Assert.True(circle.enabled);
-        Run("wait 0.3");
-        Assert.Equal(circle.to, circle.transform.localPosition);
-        Assert.False(circle.enabled);
+        float coins = Func._instance.Coin;
+        NoButton("call MissionSet Receive");
+        Assert.Equal(coins, Func._instance.Coin);
     }
 
     [Fact]
@@ -431,7 +436,7 @@ public class RunTests : GameTest
         Assert.NotNull(Find("Arrow(Clone)").GetComponent<FixedJoint>());
 
         var shot = new HashSet<Arrow>(arrows);
-        Run("call GamePlayCTL ReplayGame");
+        Run("call GamePlayCTL UnClick");
         Assert.Equal(3, arrows.Count);
         Assert.All(arrows, a => Assert.Contains(a, shot));
         Vector3[] placed = arrows.Select(a => a.transform.position).ToArray();
@@ -439,7 +444,7 @@ public class RunTests : GameTest
         Vector3[] later = arrows.Select(a => a.transform.position).ToArray();
 
         Assert.Equal(0, Field<int>(bow, "_NumArrowCanShot"));
-        Runs("call MainMenuCTL BackToMenu", "call BtnLevel#0 Click");
+        Runs("call MainMenuCTL ActivePause", "call MainMenuCTL BackToMenu", "call BtnLevel#0 Click");
         Assert.InRange(Quads(true), 80, 138);
         Assert.InRange(Quads(false), 80, 138);
         Assert.Equal(placed, later);

@@ -25,15 +25,6 @@ public class ShopTests : GameTest
         Run("call " + target.GetType().Name + "#" + live.IndexOf(target) + " " + method);
     }
 
-    /// <summary>Taps a shop's buy button (UIButtonMessage), which sends its message to the item LevelCTL.SetBuy chose.</summary>
-    static void Buy(string button) => Tap(Lv<UIButtonMessage>(button), "OnClick");
-
-    static void PlayFirstMap()
-    {
-        if (Active("_PnlDaiLyBonus")) Run("call LevelCTL BackDaily");
-        Runs("call MainMenuCTL LevelSelectShow", "call BtnLevel#0 Click");
-    }
-
     static Animator Pose(StickMan man) => Field<Animator>(man, "_Animator");
 
     static void SetYesterday(int dailyCount)
@@ -65,7 +56,7 @@ public class ShopTests : GameTest
         Run("call MainMenuCTL LevelSelectShow");
         Assert.False(Active("_PnlSelectStage"));
         Assert.True(Active("_PnlMainMenu"));
-        Run("call MainMenuCTL LevelSelectShow");
+        Runs("call MainMenuCTL LevelSelectShow", "wait 0.5");
 
         BtnLevel city = Levels[2], hill = Levels[0];
         Transform view = Find("LevelScroll").transform;
@@ -92,14 +83,15 @@ public class ShopTests : GameTest
     [Fact]
     public void UnlockingAMapWithCoinsNeedsEnoughAndIsKept()
     {
-        Runs("call LevelCTL BackDaily", "call MainMenuCTL LevelSelectShow");
+        ShowMap(1);
+        NoButton("call BtnLevel#1 Click");
         Tap(Levels[1], "BuyUnLock");
         Assert.True(Active("_PnlShopCoin"));
         Assert.DoesNotContain(2, F.MapUnLock);
 
         F.Coin = 2500;
         Restart();
-        Run("call MainMenuCTL LevelSelectShow");
+        ShowMap(1);
         Tap(Levels[1], "BuyUnLock");
         Run("wait 1");
         Assert.Equal(500, F.Coin);
@@ -115,7 +107,7 @@ public class ShopTests : GameTest
     [Fact]
     public void BuyingAMapWithDollarsUnlocksItOnlyWhenPaidAndKeepsIt()
     {
-        Runs("call LevelCTL BackDaily", "call MainMenuCTL LevelSelectShow");
+        ShowMap(2);
         Tap(Levels[2], "BuyDollar");
         Assert.DoesNotContain(3, F.MapUnLock);
         Assert.True(Field<GameObject>(Levels[2], "Lock").activeSelf);
@@ -130,13 +122,16 @@ public class ShopTests : GameTest
     [Fact]
     public void ALockedMapIsPlayedAfterAnAdAndItsReplayNeedsAnotherAd()
     {
-        Runs("call LevelCTL BackDaily", "call MainMenuCTL LevelSelectShow");
+        ShowMap(4);
+        NoButton("call BtnLevel#4 Click");
         Assert.Contains("Rewarded ad watched", Printed("call BtnLevel#4 PlayTest"));
         Assert.True(Active("_PnlGamePlay"));
         Assert.NotNull(Find("Volcano(Clone)"));
         Runs("call GamePlayCTL ClickForce", "wait 0.5", "call GamePlayCTL UnClick", "wait 1.2", "hit head Ground 40", "rest", "wait 4");
         Assert.True(Active("_PnlEndGame"));
         Assert.False(Field<GameObject>(Gp, "BtnReplay").activeSelf);
+        NoButton("call GamePlayCTL ReplayGame");
+        Run("call MainMenuCTL ActivePause");
         Assert.Contains("Rewarded ad watched", Printed("call GamePlayCTL ReplayGame"));
         Assert.False(Active("_PnlEndGame"));
         Assert.DoesNotContain(5, F.MapUnLock);
@@ -156,7 +151,7 @@ public class ShopTests : GameTest
         Assert.False(Active("_BtnBuyAdsVehicleShop"));
 
         F.Coin = 600;
-        Buy("_BtnBuyCoinVehicleShop");
+        Tap(Vehicles[1], "BuyCoins");
         Assert.Equal(100, F.Coin);
         Assert.Contains(1, F.VehicleUnLock);
         Assert.False(Active("_PnlVehicle"));
@@ -187,15 +182,16 @@ public class ShopTests : GameTest
         Assert.Equal("Scooter", Text("_TxtNameVehicleInShop"));
         Assert.Equal("$0.99", Text("_TxtDollarBuyVehicle"));
         Assert.False(Active("_BtnBuyAdsVehicleShop"));
-        Buy("_BtnBuyDollarVehicleShop");
-        Buy("_BtnBuyCoinVehicleShop");
+        NoButton("call BtnVehicle#3 BuyWatchAds");
+        Tap(Vehicles[3], "BuyDolla");
+        Tap(Vehicles[3], "BuyCoins");
         Assert.True(Active("_PnlShopCoin"));
         Assert.DoesNotContain(3, F.VehicleUnLock);
         Assert.Null(Field<Vehicle>(Gp, "_CurrentVehicle"));
 
         Tap(Vehicles[2], "SetPoseString");
         Assert.Equal("2 times", Text("_TxtWatchVideoBuyVehicle"));
-        Buy("_BtnBuyAdsVehicleShop");
+        Tap(Vehicles[2], "BuyWatchAds");
         Assert.Equal("1 times", Text("_TxtWatchVideoBuyVehicle"));
         Assert.Equal(1, PlayerPrefs.GetInt("WatchVideoStickVehicleShop2"));
         Assert.DoesNotContain(2, F.VehicleUnLock);
@@ -205,7 +201,7 @@ public class ShopTests : GameTest
         Run("call GamePlayCTL ShowPnlVehicle");
         Tap(Vehicles[2], "SetPoseString");
         Assert.Equal("1 times", Text("_TxtWatchVideoBuyVehicle"));
-        Buy("_BtnBuyAdsVehicleShop");
+        Tap(Vehicles[2], "BuyWatchAds");
         Assert.Contains(2, F.VehicleUnLock);
         Assert.Equal(2, Field<Vehicle>(Gp, "_CurrentVehicle").ID);
     }
@@ -226,7 +222,7 @@ public class ShopTests : GameTest
         Assert.Equal(1, Gp._StickManCurrent.ID);
 
         F.Coin = 3000;
-        Buy("_BtnBuyCoin");
+        Tap(Sticks[2], "BuyCoins");
         Assert.Equal(new List<int> { 1, 3 }, F.StickUnLock);
         Assert.Equal(0, F.Coin);
         Assert.Equal(3, F.StickManCurrent);
@@ -250,12 +246,12 @@ public class ShopTests : GameTest
         Run("call GamePlayCTL ShowStickShop");
         Tap(Sticks[2], "SetClick");
         Assert.Equal("$0.99", Text("_TxtDollarBuy"));
-        Buy("_BtnBuyDollar");
-        Buy("_BtnBuyCoin");
+        Tap(Sticks[2], "BuyDolla");
+        Tap(Sticks[2], "BuyCoins");
         Assert.True(Active("_PnlShopCoin"));
         Tap(Sticks[3], "SetClick");
         Assert.Equal("3 times", Text("_TxtWatchVideoBuy"));
-        Buy("_BtnBuyAds");
+        Tap(Sticks[3], "BuyWatchAds");
         Assert.Equal("2 times", Text("_TxtWatchVideoBuy"));
         Assert.Equal(2, PlayerPrefs.GetInt("WatchVideoStickShop4"));
         Assert.Equal(new List<int> { 1 }, F.StickUnLock);
@@ -269,6 +265,7 @@ public class ShopTests : GameTest
         PlayFirstMap();
         Map map = Field<Map>(Gp, "MapCurrent");
         PropHolder slot = map.PropPlace[0];
+        NoButton("call PropHolder OnMouseUpAsButton");
         Run("call GamePlayCTL ClickPropBt");
         Run("wait 1.5");
         Assert.Equal(map._CameraPropPosi, Camera.main.transform.position);
@@ -281,7 +278,7 @@ public class ShopTests : GameTest
         Assert.Equal("Barrel", Text("_TxtNameProp"));
         Assert.Equal("500", Text("_TxtCoinBuyProp"));
         F.Coin = 500;
-        Buy("_BtnBuyCoinPropShop");
+        Tap(Props[1], "BuyCoins");
         Assert.Contains(1, F.PropUnLock);
         Assert.False(Active("_PnlProp"));
         GameObject barrel = Find("Barrel(Clone)");
@@ -293,16 +290,14 @@ public class ShopTests : GameTest
         Assert.False(barrel);
         Assert.False(Active("_PnlProp"));
 
-        // Done within the camera's move: it still comes back to the figure and follows it.
-        Run("call GamePlayCTL ClickPropBt");
-        Run("wait 0.3");
         Run("call GamePlayCTL DoneProp");
-        Run("wait 5");
-        Vector3 target = Gp._StickManCurrent._TargetFollowCam.position;
-        Assert.True(((Vector2)(Camera.main.transform.position - target)).magnitude < 0.1f);
         Assert.False(slot.gameObject.activeSelf);
         Assert.True(Active("_ButtonStart"));
         Assert.False(Active("_ButtonPropDone"));
+        // Done within the camera's move: it still comes back to the figure and follows it.
+        Runs("call GamePlayCTL ClickPropBt", "wait 0.3", "call GamePlayCTL DoneProp", "wait 5");
+        Vector3 target = Gp._StickManCurrent._TargetFollowCam.position;
+        Assert.True(((Vector2)(Camera.main.transform.position - target)).magnitude < 0.1f);
     }
 
     [Fact]
@@ -314,17 +309,17 @@ public class ShopTests : GameTest
         Run("call GamePlayCTL ClickPropBt");
         PropHolder slot = Field<Map>(Gp, "MapCurrent").PropPlace[0];
         Tap(slot, "OnMouseUpAsButton");
-        Buy("_BtnBuyCoinPropShop");
+        Tap(Props[1], "BuyCoins");
         Assert.True(Active("_PnlShopCoin"));
         Tap(Props[2], "Click");
         Assert.Equal("Ramp", Text("_TxtNameProp"));
         Assert.Equal("$0.99", Text("_TxtDollarBuyProp"));
-        Buy("_BtnBuyDollarPropShop");
+        Tap(Props[2], "BuyDolla");
         Assert.Equal(new List<int> { 0 }, F.PropUnLock);
 
         Tap(Props[3], "Click");
         Assert.Equal("1 times", Text("_TxtWatchVideoBuyProp"));
-        Buy("_BtnBuyAdsPropShop");
+        Tap(Props[3], "BuyWatchAds");
         Assert.Equal(0, PlayerPrefs.GetInt("WatchVideoStickPropShop3"));
         Assert.Contains(3, F.PropUnLock);
         Assert.Same(slot.transform.parent, Find("Spring(Clone)").transform.parent);
@@ -368,6 +363,8 @@ public class ShopTests : GameTest
         Assert.Equal("Day 2", Field<UILabel>(days[1], "_TxtNameGift").text);
         Assert.Equal("Random ?", Field<UILabel>(days[6], "_TxtNameGift").text);
         Tap(days[1], "GetDaily");
+        NoButton("call DailyBonus#1 GetGiftDaily");
+        Run("wait 0.5");
         Assert.Equal(0, F.Coin);
         Assert.True(Active("BtnRecieve"));
 
@@ -395,7 +392,9 @@ public class ShopTests : GameTest
         Run("call LevelCTL x2Recieve");
         Assert.Equal(1000, F.Coin);
         Assert.False(Active("BtnX2Recieve"));
+        NoButton("call LevelCTL x2Recieve");
         Run("wait 2.5");
+        Assert.Equal(1000, F.Coin);
         Assert.False(Active("_PnlDaiLyBonus"));
 
         SetYesterday(1);
