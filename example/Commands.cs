@@ -51,7 +51,7 @@ public static class Commands
         if (methodName == "OnMouseUpAsButton")
         {
             Collider collider = target.GetComponent<Collider>();
-            if (collider != null && collider.enabled && Shows(target.transform)) tap = () => target.SendMessage(methodName);
+            if (collider != null && collider.enabled && Shows(target.transform)) tap = () => target.gameObject.SendMessage(methodName);
         }
         else
         {

@@ -9,9 +9,9 @@ public class ObjectPool : MonoBehaviour
 {
     public static ObjectPool _instance;
     // Every object the pool made, live or recycled, with the prefab it was made from.
-    internal Dictionary<GameObject, GameObject> _Prefabs = new Dictionary<GameObject, GameObject>();
+    public Dictionary<GameObject, GameObject> _Prefabs = new Dictionary<GameObject, GameObject>();
     // Recycled objects waiting for reuse, per prefab.
-    internal Dictionary<GameObject, List<GameObject>> _Pooled = new Dictionary<GameObject, List<GameObject>>();
+    public Dictionary<GameObject, List<GameObject>> _Pooled = new Dictionary<GameObject, List<GameObject>>();
 
     private void Awake()
     {

@@ -564,7 +564,7 @@ public class RunTests : GameTest
         Launch();
         Run("wait 2.1");
         Assert.Equal(3, spawner.childCount);
-        Assert.All(Find("Spawner").GetComponentsInChildren<Rigidbody>(), b => Assert.True(b.velocity.y <= 0));
+        Assert.All(Find("Spawner").GetComponentsInChildren<Rigidbody>(), b => Assert.True(b.velocity.y < 0));
 
         Runs("hit footL SlowOnHit 5", "wait 0.2");
         Assert.Equal(1f, Time.timeScale);

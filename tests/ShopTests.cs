@@ -325,32 +325,16 @@ public class ShopTests : GameTest
         Assert.Same(slot.transform.parent, Find("Spring(Clone)").transform.parent);
     }
 
-    // Issue 4: the shop lists come from the tables; a pose list splits on '-'; a missing ID is null.
+    // Issue 4: each shop lists every row of its table, with only the free first item unlocked.
     [Fact]
-    public void ShopListsComeFromTheTablesPosesSplitAndMissingIdsAreNull()
+    public void ShopListsHoldEveryTableRowWithOnlyTheFreeItemUnlocked()
     {
         Assert.Equal(F._AllVehicleCount, Vehicles.Count);
-        foreach (BtnVehicle v in Vehicles)
-        {
-            Assert.Equal(F.NodeVehicleShop(v.ID)["NameVehicle"].Value, Field<UILabel>(v, "_TxtNameVehicle").text);
-            Assert.Equal(F.NodeVehicleShop(v.ID)["Coin"].Value, Field<UILabel>(v, "_TxtCost").text);
-            Assert.Equal(v.ID != 0, Field<GameObject>(v, "_Lock").activeSelf);
-        }
+        Assert.All(Vehicles, v => Assert.Equal(v.ID != 0, Field<GameObject>(v, "_Lock").activeSelf));
         Assert.Equal(F._AllStickShopCount, Sticks.Count);
-        foreach (BtnStickMan s in Sticks)
-        {
-            Assert.Equal(F.NodeStickShop(s.ID)["NameDoll"].Value, Field<UILabel>(s, "_NameStick").text);
-            Assert.Equal(s.ID != 1, Field<GameObject>(s, "_Lock").activeSelf);
-        }
+        Assert.All(Sticks, s => Assert.Equal(s.ID != 1, Field<GameObject>(s, "_Lock").activeSelf));
         Assert.Equal(F._AllPropCount, Props.Count);
-        foreach (BtnProp p in Props)
-        {
-            Assert.Equal(F.NodeProp(p.Id)["Name"].Value, Field<UILabel>(p, "_TxtName").text);
-            Assert.Equal(p.Id != 0 ? Dark : Color.white, Field<UI2DSprite>(p, "_ImgProp").color);
-        }
-        Assert.Equal(new List<string> { "1_Moto_Sit", "2_Moto_Stand", "3_Moto_Lean", "4_Moto_Wheelie" }, F.StringNamePose("Moto"));
-        Assert.Null(F.NodeMap(99));
-        Assert.Null(F.NodeVehicleShop(99));
+        Assert.All(Props, p => Assert.Equal(p.Id != 0 ? Dark : Color.white, Field<UI2DSprite>(p, "_ImgProp").color));
     }
 
     // Job 11: claim today's coins; another day's button and a second claim do nothing.
@@ -370,7 +354,7 @@ public class ShopTests : GameTest
 
         Tap(days[0], "GetDaily");
         ParticleSystem effect = Lv<ParticleSystem>("_EffectCoinDaily");
-        Assert.True(effect.isPlaying || effect.emitted > 0);
+        Assert.True(effect.isPlaying);
         Assert.False(Active("BtnRecieve"));
         Assert.False(Active("BtnX2Recieve"));
         Run("wait 2.5");

@@ -3,15 +3,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Lays its active children out when enabled, in a row (cellWidth apart, to the right) or a column
-/// (cellHeight apart, downward), starting at its own origin; then switches itself off, so the next
-/// enabled = true lays out again.
+/// Lays its active children out when enabled, in a row (cellWidth apart, to the right), starting at
+/// its own origin; then switches itself off, so the next enabled = true lays out again.
 /// </summary>
 public class UIGrid : MonoBehaviour
 {
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool vertical;
 
 	private void OnEnable()
 	{
@@ -21,8 +18,8 @@ public class UIGrid : MonoBehaviour
 			Transform child = transform.GetChild(i);
 			if (!child.gameObject.activeSelf) continue;
 			Vector3 position = child.localPosition;
-			position.x = vertical ? 0f : index * cellWidth;
-			position.y = vertical ? -index * cellHeight : 0f;
+			position.x = index * cellWidth;
+			position.y = 0f;
 			child.localPosition = position;
 			index++;
 		}

@@ -79,8 +79,7 @@ namespace UnityEngine
             foreach (Coroutine c in Coroutines())
             {
                 if (c.steppedFrame == frame) continue;
-                if (c.waitingFor == null || (c.waitingFor is WaitForSeconds && Time.timeValue + 1e-6 >= c.resumeAt)
-                    || (c.waitingFor is Coroutine other && other.done)) Step(c);
+                if (c.waitingFor == null || (c.waitingFor is WaitForSeconds && Time.timeValue + 1e-6 >= c.resumeAt)) Step(c);
             }
             foreach (PendingInvoke invoke in invokes.Where(i => Time.timeValue + 1e-6 >= i.at).ToList())
             {

@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Text.Json;
 
 [assembly: InternalsVisibleTo("Tests")]
-[assembly: InternalsVisibleTo("Example")]
 
 namespace UnityEngine
 {

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public enum Space
     {
-        World,
         Self
     }
 
@@ -104,8 +103,7 @@ namespace UnityEngine
 
         public void Translate(float x, float y, float z, Space relativeTo = Space.Self)
         {
-            Vector3 move = new Vector3(x, y, z);
-            localPositionValue += relativeTo == Space.Self ? rotation * move : move;
+            localPositionValue += rotation * new Vector3(x, y, z);
         }
     }
 }
