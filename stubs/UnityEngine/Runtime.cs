@@ -57,7 +57,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Kept in memory for the process.</summary>
     /// <summary>Saved values: in memory, and kept in the file at FilePath where the host names one.</summary>
     public static class PlayerPrefs
     {
@@ -81,17 +80,16 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static void SetFloat(string key, float value) { Change(() => values[key] = value); }
-        public static void SetInt(string key, int value) { Change(() => values[key] = value); }
-        public static void SetString(string key, string value) { Change(() => values[key] = value); }
+        public static void SetFloat(string key, float value) { values[key] = value; Save(); }
+        public static void SetInt(string key, int value) { values[key] = value; Save(); }
+        public static void SetString(string key, string value) { values[key] = value; Save(); }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Change(() => values.Remove(key)); }
-        public static void DeleteAll() { Change(() => values.Clear()); }
+        public static void DeleteKey(string key) { values.Remove(key); Save(); }
+        public static void DeleteAll() { values.Clear(); Save(); }
 
-        /// <summary>Makes the change, then writes every value to the file, grouped by kind: {"int": {...}, "float": {...}, "string": {...}}.</summary>
-        static void Change(Action change)
+        /// <summary>Writes every value to the file, grouped by kind: {"int": {...}, "float": {...}, "string": {...}}.</summary>
+        static void Save()
         {
-            change();
             if (FilePath == null) return;
             var kinds = new Dictionary<string, Dictionary<string, object>> { ["int"] = new(), ["float"] = new(), ["string"] = new() };
             foreach (KeyValuePair<string, object> pair in loaded) kinds[pair.Value is int ? "int" : pair.Value is float ? "float" : "string"][pair.Key] = pair.Value;
