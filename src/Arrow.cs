@@ -24,6 +24,9 @@ public class Arrow : MonoBehaviour
     public void RecycleArrow()
     {
         _isFlying = false;
+        FixedJoint joint = GetComponent<FixedJoint>();
+        if (joint != null) Destroy(joint);
+        if (_Rigi != null) _Rigi.isKinematic = true;
         transform.SetParent(ObjectPool._instance.transform);
         gameObject.Recycle();
     }

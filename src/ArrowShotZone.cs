@@ -32,7 +32,7 @@ public class ArrowShotZone : MonoBehaviour
         {
             Arrow arrow = ObjectPoolExtensions.Spawn(_ArrowPrefabs);
             arrow.transform.parent = transform;
-            arrow.transform.localPosition = new Vector3(_TargetZone.transform.position.x + Random.Range(-Zone.x / 2, Zone.x / 2), _TargetZone.transform.position.y + Random.Range(-Zone.y / 2, Zone.y / 2), -15);
+            arrow.transform.position = new Vector3(_TargetZone.transform.position.x + Random.Range(-Zone.x / 2, Zone.x / 2), _TargetZone.transform.position.y + Random.Range(-Zone.y / 2, Zone.y / 2), -15);
             arrow.transform.localEulerAngles = new Vector3(0, 0, _ArrowAngle);
             _AllArrow.Add(arrow);
         }
@@ -65,6 +65,7 @@ public class ArrowShotZone : MonoBehaviour
 
     public void ResetArrowZone()
     {
+        StopAllCoroutines();
         foreach (var arrow in _AllArrow)
         {
             arrow.RecycleArrow();

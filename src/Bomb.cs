@@ -59,6 +59,7 @@ public class Bomb : MonoBehaviour
 
     public void Blow(float blowTime)
     {
+        _IsBum = true;
         StartCoroutine(Blowwwww(blowTime));
     }
 

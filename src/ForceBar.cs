@@ -12,8 +12,8 @@ public class ForceBar : MonoBehaviour
 
     [SerializeField]
     private Color
-    _MinColor = new Color(75f, 150f, 75f, 255f),
-    _MaxColor = new Color(200f, 100f, 50f, 255f);
+    _MinColor = new Color32(75, 150, 75, 255),
+    _MaxColor = new Color32(200, 100, 50, 255);
 
     [SerializeField]
     private float

@@ -458,9 +458,9 @@ public class GamePlayCTL : MonoBehaviour
         if (_CurrentVehicle != null)
         {
             Destroy(_CurrentVehicle.gameObject);
-            // Respawns the vehicle for the new figure with an empty name and keeps the current
+            // Respawns the vehicle for the new figure and keeps the current
             // pose index, since reset is false.
-            SetPoseWhenSelectNewVehicle(_idStringPose, string.Empty, false, false);
+            SetPoseWhenSelectNewVehicle(_idStringPose, _NameVehicle, false, false);
         }
     }
 

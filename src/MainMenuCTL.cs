@@ -513,6 +513,7 @@ public class MainMenuCTL : MonoBehaviour
         while (true)
         {
             EffectCoin _effectCoin = null;
+            Vector2 posi = PosiStart;
             count--;
             // Effects stay in _ListEffectCoin; an inactive one not yet placed in this flight is reused.
             foreach (EffectCoin effect in _ListEffectCoin)
@@ -530,12 +531,11 @@ public class MainMenuCTL : MonoBehaviour
             }
             if(havezone)
             {
-                // PosiStart is overwritten, so each random offset builds on the last and the coins
-                // wander instead of staying around the first point.
-                PosiStart = new Vector2(PosiStart.x + UnityEngine.Random.Range(-Zone.x / 2, Zone.x / 2), PosiStart.y + UnityEngine.Random.Range(-Zone.y / 2, Zone.y / 2));
+                // Each coin lands at its own random point of the zone around PosiStart.
+                posi = new Vector2(PosiStart.x + UnityEngine.Random.Range(-Zone.x / 2, Zone.x / 2), PosiStart.y + UnityEngine.Random.Range(-Zone.y / 2, Zone.y / 2));
                 ListEffect.Add(_effectCoin);
             }
-            _effectCoin.transform.position = PosiStart;
+            _effectCoin.transform.position = posi;
             // Without a zone each coin flies off as it spawns; with a zone all are placed first
             // and then sent out 0.05 seconds apart.
             if (!havezone)

@@ -22,7 +22,7 @@ public class PropHolder : MonoBehaviour
         }
         if (this._PropPrefabs != null && !IsDesTroy)
         {
-            this._PropCurrent = Instantiate(_PropPrefabs, this.transform.localPosition, Quaternion.identity);
+            this._PropCurrent = Instantiate(_PropPrefabs, this.transform.position, Quaternion.identity);
             this._PropCurrent.transform.SetParent(this.transform.parent);
         }
     }

@@ -35,8 +35,8 @@ public class Spawner : MonoBehaviour {
 	}
     public void Spawn()
     {
-        // Only the latest coroutine is kept, so calling Spawn twice leaves the earlier one
-        // unstoppable.
+        // A run still spawning is stopped first, so only the latest run is kept and reset stops it.
+        ResetSpawn();
         _DoSpwawn = StartCoroutine(DoSpawn());
     }
 

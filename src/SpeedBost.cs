@@ -28,7 +28,7 @@ public class SpeedBost : MonoBehaviour {
 	void OnTriggerEnter (Collider other)
 	{
 		VehiclePart v = other.GetComponent<VehiclePart>();
-		if (v == null)
+		if (v == null && other.transform.parent != null)
 			v = other.transform.parent.GetComponent<VehiclePart>();
 
 		if (v == null || v._IsBroken)

@@ -361,7 +361,7 @@ public class StickMan : MonoBehaviour
             VehiclePart vehiclePart = null;
             foreach (Collider collider in array)
             {
-                if (collider.GetComponent<VehiclePart>() != null || (collider.transform.parent.GetComponent<VehiclePart>() != null))
+                if (collider.GetComponent<VehiclePart>() != null || (collider.transform.parent != null && collider.transform.parent.GetComponent<VehiclePart>() != null))
                 {
                     rigidbody = collider.attachedRigidbody;
                     vehiclePart = rigidbody.GetComponent<VehiclePart>();
@@ -402,7 +402,7 @@ public class StickMan : MonoBehaviour
 
                 foreach (Collider collider in array)
                 {
-                    if (collider.GetComponent<VehiclePart>() != null || (collider.transform.parent.GetComponent<VehiclePart>() != null))
+                    if (collider.GetComponent<VehiclePart>() != null || (collider.transform.parent != null && collider.transform.parent.GetComponent<VehiclePart>() != null))
                     {
                         attach = collider.attachedRigidbody;
                         break;

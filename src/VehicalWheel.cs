@@ -44,7 +44,7 @@ public class VehicalWheel : VehiclePart
 			// Ratio of linear speed to rim speed: 1 means rolling without slip and below 1 means
 			// wheelspin. A zero angular speed gives infinity and skips the dust.
 			float num = this._rigidbody.velocity.magnitude / Mathf.Abs(this._rigidbody.angularVelocity.z * this._sphereCollider.radius);
-			if (num <= 1.5f)
+			if (num <= 1f)
 			{
 				Ground component = collision.gameObject.GetComponent<Ground>();
 				if (component != null)

@@ -425,6 +425,8 @@ public class RunTests : GameTest
         Assert.Equal(2, Field<int>(bow, "_NumArrowCanShot"));
         ArrowShotZone zone = Of<ArrowShotZone>("ArrowZone");
         List<Arrow> arrows = Field<List<Arrow>>(zone, "_AllArrow");
+        Vector3 target = Field<Transform>(zone, "_TargetZone").position;
+        Assert.All(arrows, a => Assert.True(Mathf.Abs(a.transform.position.x - target.x) <= 1 && Mathf.Abs(a.transform.position.y - target.y) <= 0.5f));
         Launch();
         Assert.DoesNotContain(arrows, a => Field<bool>(a, "_isFlying"));
         Runs("trigger spine1 ArrowZone", "wait 0.6");
@@ -442,6 +444,7 @@ public class RunTests : GameTest
         Vector3[] placed = arrows.Select(a => a.transform.position).ToArray();
         Run("wait 1");
         Vector3[] later = arrows.Select(a => a.transform.position).ToArray();
+        Assert.All(arrows, a => Assert.True(a.GetComponent<FixedJoint>() == null && a.GetComponent<Rigidbody>().isKinematic));
 
         Assert.Equal(0, Field<int>(bow, "_NumArrowCanShot"));
         Runs("call MainMenuCTL ActivePause", "call MainMenuCTL BackToMenu", "call BtnLevel#0 Click");
@@ -471,6 +474,15 @@ public class RunTests : GameTest
         Assert.True(Blast(bomb2).isPlaying);
         Run("wait 2");
         Assert.True(bomb == null && bomb2 == null);
+        Vector3 pushed = Body("spine1").velocity;
+
+        // Each bomb goes off once, whichever is hit first: the figure takes the same blasts.
+        Restart();
+        Begin();
+        Launch();
+        Runs("rest", "hit Bomb spine1 5", "hit Bomb2 spine1 20", "wait 2.6");
+        Assert.Equal(pushed.x, Body("spine1").velocity.x, 1);
+        Assert.Equal(pushed.y, Body("spine1").velocity.y, 1);
     }
 
     [Fact]
